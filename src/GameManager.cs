@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
 using UnityEngine.SceneManagement;
-using UnityEngine.Serialization;
 
 /// <summary>
 /// Round timer and phase state: 0 is setup, 1 is hiding, 2 is over. Kept as a singleton through
