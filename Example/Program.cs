@@ -179,7 +179,7 @@ public static class Program
         bigGuy.giggles = new List<AudioClip> { Clip("Giggle") };
         bigGuy.GrabParticle = particle;
         bigGuy.blockingMask = 1 << LayerMask.NameToLayer("BlockingObjects");
-        bigGuy.moveSpeed = 1.5f;
+        bigGuy.moveSpeed = 1f;
         bigGuy.investigateDistance = 1.5f;
         bigGuy.pushDistance = 0.5f;
         bigGuy.lookSpeed = 1f;
