@@ -33,9 +33,10 @@ public static class Program
     public static void Start()
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-        // The project's layers and collision matrix: the player walks behind blocking objects.
+        // The project's layers and collision matrix: the player walks past items and behind blocking objects.
         LayerMask.names = new[] { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "UI", "", "", "BlockingObjects", "Pickupable", "Player" };
         Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Player"), LayerMask.NameToLayer("BlockingObjects"));
+        Physics2D.IgnoreLayerCollision(LayerMask.NameToLayer("Player"), LayerMask.NameToLayer("Pickupable"));
         Engine.scenes["MainMenu"] = MainMenu;
         Engine.scenes["GameScene"] = GameScene;
         Engine.scenes["YouWin"] = YouWin;
@@ -154,7 +155,7 @@ public static class Program
         Set(controller, "deceleration", 20f);
         Set(controller, "jumpForce", 9f);
         Set(controller, "maxSpeed", 3f);
-        Set(controller, "bodyCollision", (LayerMask)(1 | 1 << LayerMask.NameToLayer("Pickupable")));
+        Set(controller, "bodyCollision", (LayerMask)1);
         controller.animator = player.AddComponent<Animator>();
         controller.audiosrc = player.AddComponent<AudioSource>();
         controller.jumpSound = Clip("Jump");

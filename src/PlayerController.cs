@@ -284,12 +284,12 @@ public class PlayerController : MonoBehaviour
         Debug.Log("trigger exit: " + hitName);
         grabButton.SetActive(false);
 
-        // A Collider2D is compared with an Interactable here, so the else branch runs on every
-        // exit that does not match.
-        if (other == target) {
+        // The Interactable that leaves is compared, as OnTriggerEnter2D takes it.
+        Interactable left = other.attachedRigidbody ? other.attachedRigidbody.GetComponent<Interactable>() : null;
+        if (left == target) {
             target = null;
         }
-        else {
+        if (left == bigObject) {
             bigObject = null;
         }
     }
