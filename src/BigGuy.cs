@@ -120,8 +120,7 @@ public class BigGuy : MonoBehaviour
             return;
         }
 
-        // Phase 2 does not return, so the search logic below still runs after the retreat step
-        // each frame.
+        // After the round it only backs away; the search below stops.
         if (GameManager.Instance.Phase == 2)
         {
             // Back away and return against the wall
@@ -134,6 +133,7 @@ public class BigGuy : MonoBehaviour
             _angela *= headAnger;
 
             HeadTransform.localPosition = new Vector3(_angela, HeadTransform.localPosition.y, HeadTransform.localPosition.z);
+            return;
         }
 
         stateTimer += Time.deltaTime;
