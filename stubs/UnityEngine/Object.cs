@@ -55,9 +55,9 @@ namespace UnityEngine
             copy.name = original.name + "(Clone)";
             copy.transform.localPosition = position;
             copy.transform.localRotation = rotation;
-            foreach (var c in map.Keys.OfType<Component>())
+            foreach (var c in map.Values.OfType<Component>())
             {
-                Engine.Wake((Component)map[c]);
+                Engine.Wake(c);
             }
             return copy;
         }
