@@ -338,9 +338,9 @@ public class BigGuy : MonoBehaviour
         // Follow Target
         if (CurrentTarget != null)
         {
-            // Eye offset points away from the transformed target, clamped to lookDistance from the
-            // eye's rest position.
-            Vector2 targetLocalPos = eyeTransform.TransformPoint(CurrentTarget.position);
+            // Eye offset points away from the target, taken into the eye's own space, clamped to
+            // lookDistance from the eye's rest position.
+            Vector2 targetLocalPos = eyeTransform.InverseTransformPoint(CurrentTarget.position);
 
             Vector2 desiredPos = (Vector2.zero - targetLocalPos).normalized * lookDistance;
 

@@ -30,7 +30,7 @@ public class HUD : MonoBehaviour
         timeLeft = Mathf.Max(timeLeft, 0);
 
         // Current time.
-        string timerStr = Mathf.Floor(timeLeft / 60).ToString("00") + " : " + (timeLeft % 60).ToString("00");
+        string timerStr = Mathf.Floor(timeLeft / 60).ToString("00") + " : " + Mathf.Floor(timeLeft % 60).ToString("00");
         string phaseStr = "";
         switch(GameManager.Instance.Phase)
         {

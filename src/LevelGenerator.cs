@@ -94,7 +94,7 @@ public class LevelGenerator : MonoBehaviour
 
                 // if we are past num - 1 shelves and have not reached our min total
                 // enforce min total
-                if (i == num_shelves - 1 && shelfObjectCount[j] == 0)
+                if (i == num_shelves - 1 && shelfObjectCount[j] < num)
                 {
                     shelfCount = Random.Range(num, max + 1);
                 }

@@ -12,7 +12,7 @@ public class SinScaler : MonoBehaviour
     Vector3 startScale;
 
     private void Awake() {
-        startRot = transform.rotation.eulerAngles;
+        startRot = transform.localRotation.eulerAngles;
         startScale = transform.localScale;
     }
 

@@ -63,10 +63,10 @@ public class SceneTests : StartTest
     public void HudCountsDownSetupThenHiding()
     {
         Run("click Start", "1");
-        Assert.Equal("SETUP!   00 : 10", Text("Time"));
+        Assert.Equal("SETUP!   00 : 09", Text("Time"));
         Assert.Equal("Level 1\nRound: 1/2", Text("Level"));
         Run("550");
-        Assert.Equal("HIDE STUFF!   00 : 49", Text("Time"));
+        Assert.Equal("HIDE STUFF!   00 : 48", Text("Time"));
     }
 
     [Fact]
@@ -112,5 +112,13 @@ public class SceneTests : StartTest
         Assert.NotEqual(scale, lamp.localScale.x);
         Assert.NotEqual(angle, lamp.rotation.eulerAngles.z);
         Assert.InRange(lamp.localScale.x, 1f, 1.1f);
+        // Under a turned parent it keeps its own start angle.
+        var stand = new GameObject("Stand");
+        stand.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, 30f));
+        var shade = new GameObject("Shade");
+        shade.transform.SetParent(stand.transform);
+        shade.AddComponent<SinScaler>();
+        Run("1");
+        Assert.Equal(30f, shade.transform.rotation.eulerAngles.z);
     }
 }

@@ -212,7 +212,7 @@ namespace UnityEngine
 
         public Vector3 TransformPoint(Vector3 point) => position + Turn(Vector3.Scale(point, lossyScale), rotation.eulerAngles.z);
 
-        internal Vector3 InverseTransformPoint(Vector3 point)
+        public Vector3 InverseTransformPoint(Vector3 point)
         {
             Vector3 p = Turn(point + position * -1f, -rotation.eulerAngles.z);
             Vector3 s = lossyScale;
