@@ -129,10 +129,10 @@ public class BigGuy : MonoBehaviour
 
             // Side-to-side head shake: headAnger is the amplitude and headAngerSpeed the frequency
             // of the sine.
-            float _angela = Mathf.Sin(Time.time * headAngerSpeed);
-            _angela *= headAnger;
+            float headShake = Mathf.Sin(Time.time * headAngerSpeed);
+            headShake *= headAnger;
 
-            HeadTransform.localPosition = new Vector3(_angela, HeadTransform.localPosition.y, HeadTransform.localPosition.z);
+            HeadTransform.localPosition = new Vector3(headShake, HeadTransform.localPosition.y, HeadTransform.localPosition.z);
             return;
         }
 
@@ -283,15 +283,15 @@ public class BigGuy : MonoBehaviour
             // is ignored.
             var hits = Physics2D.OverlapBoxAll(collider.transform.position, collider.size * collider.transform.lossyScale, 0, blockingMask);
 
-            bool bAdd = false;
+            bool bBlocked = false;
 
             foreach (var hit in hits)
             {
-                bAdd = true;
+                bBlocked = true;
                 break;
             }
 
-            if (!bAdd)
+            if (!bBlocked)
             {
                 visibleObjects.Add(target);
             }

@@ -138,12 +138,12 @@ public class PlayerController : MonoBehaviour
         // The cast distance scales with gravity and frame time; with gravity.y of -9.81 and a 0.02
         // s step it reaches about 0.016 units below the box. Hits beyond the six array slots are
         // dropped.
-        int i = Physics2D.BoxCastNonAlloc(
+        int hitCount = Physics2D.BoxCastNonAlloc(
             body.position, size, 0, Vector2.down, groundHits,
             -Physics2D.gravity.y / 12f * Time.deltaTime, (int)bodyCollision);
 
         // For our given hits, check if we have hit any other collider.
-        for (int j = 0; j < i; j++) {
+        for (int j = 0; j < hitCount; j++) {
             RaycastHit2D hit = groundHits[j];
             //The problem with only checking for the Rigidbody here, is that it checks our own character as well.
             //Consequentially, our own character can be grounded at all times.
