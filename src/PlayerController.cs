@@ -112,8 +112,8 @@ public class PlayerController : MonoBehaviour
 
         //If our debug text is valid, set it with movement and collision data
         if (debugText != null) {
-            string targetName = (bool)target ? target.name : "None";
-            string bigObjectName = (bool)bigObject ? bigObject.name : "None";
+            string targetName = target ? target.name : "None";
+            string bigObjectName = bigObject ? bigObject.name : "None";
             debugText.text = string.Format(
                 "{0}  {1} \n {2} \n {3}  \n Target: {4}  BigObject : {5}",
                 input, jump ? "jump" : "",
@@ -140,7 +140,7 @@ public class PlayerController : MonoBehaviour
         // dropped.
         int hitCount = Physics2D.BoxCastNonAlloc(
             body.position, size, 0, Vector2.down, groundHits,
-            -Physics2D.gravity.y / 12f * Time.deltaTime, (int)bodyCollision);
+            -Physics2D.gravity.y / 12f * Time.deltaTime, bodyCollision);
 
         // For our given hits, check if we have hit any other collider.
         for (int j = 0; j < hitCount; j++) {
