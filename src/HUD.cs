@@ -70,23 +70,17 @@ public class HUD : MonoBehaviour
         {
             // Strips the prefab prefix and the "(Clone)" suffix Unity adds to instantiated
             // objects.
-            string guyString = guy.VisibleObjects[i].name.Replace("PR_", "").Replace("(Clone)", "");
-            visibleObjs[guyString]++;
+            string itemName = guy.VisibleObjects[i].name.Replace("PR_", "").Replace("(Clone)", "");
+            visibleObjs[itemName]++;
 
         }
 
-        int val1 = visibleObjs["Keys"];
-        int val2 = visibleObjs["Phone"];
-        int val3 = visibleObjs["Sandwich"];
-        int val4 = visibleObjs["Wallet"];
-        int val5 = visibleObjs["Watch"];
-
         pickupsInfo.text = "Big Guy can see ...\n"
-            + string.Format("Keys: {0}\n", val1)
-            + string.Format("Phones: {0}\n", val2)
-            + string.Format("Sandwiches: {0}\n", val3)
-            + string.Format("Wallets: {0}\n", val4)
-            + string.Format("Watches: {0}\n", val5);
+            + string.Format("Keys: {0}\n", visibleObjs["Keys"])
+            + string.Format("Phones: {0}\n", visibleObjs["Phone"])
+            + string.Format("Sandwiches: {0}\n", visibleObjs["Sandwich"])
+            + string.Format("Wallets: {0}\n", visibleObjs["Wallet"])
+            + string.Format("Watches: {0}\n", visibleObjs["Watch"]);
     }
 
     public void setBigGuyTargetText()

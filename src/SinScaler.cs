@@ -26,9 +26,9 @@ public class SinScaler : MonoBehaviour
         // Each axis sways around its starting angle by up to its rotAmt in degrees, at its own
         // rotSpd.
         Vector3 eulers = startRot;
-        eulers.x = eulers.x += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.x) * rotAmt.x;
-        eulers.y = eulers.y += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.y) * rotAmt.y;
-        eulers.z = eulers.z += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.z) * rotAmt.z;
+        eulers.x += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.x) * rotAmt.x;
+        eulers.y += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.y) * rotAmt.y;
+        eulers.z += Mathf.Sin(Time.realtimeSinceStartup * rotSpd.z) * rotAmt.z;
         transform.localRotation = Quaternion.Euler(eulers);
     }
 }
