@@ -86,7 +86,7 @@ public class LevelGenerator : MonoBehaviour
                 GameObject objectPrefab = levelParams.shelfObjects[j].prefab;
                 int min = levelParams.shelfObjects[j].minPerShelf;
                 int max = levelParams.shelfObjects[j].maxPerShelf;
-                int num = levelParams.shelfObjects[j].minTotal;
+                int minTotal = levelParams.shelfObjects[j].minTotal;
                 Vector2 itemSize = objectPrefab.GetComponentInChildren<SpriteRenderer>().bounds.size;
 
                 // generate a random amount of objects from the associated prefab
@@ -94,9 +94,9 @@ public class LevelGenerator : MonoBehaviour
 
                 // if we are past num - 1 shelves and have not reached our min total
                 // enforce min total
-                if (i == num_shelves - 1 && shelfObjectCount[j] < num)
+                if (i == num_shelves - 1 && shelfObjectCount[j] < minTotal)
                 {
-                    shelfCount = Random.Range(num, max + 1);
+                    shelfCount = Random.Range(minTotal, max + 1);
                 }
 
                 // generate objects onto either the shelf, or above the shelf

@@ -44,17 +44,17 @@ public class RoundEndMenu : Menu
     public void Continue() {
         if (wonRound) {
 
-            LevelParameters[] l = GameManager.Instance.levelParameters;
+            LevelParameters[] levels = GameManager.Instance.levelParameters;
             // Rounds count from zero; once the increment reaches the level's numRounds, play moves
             // to the next level at round 0.
             int newRound = ++GameManager.currentRound;
-            if (newRound == l[GameManager.currentLevel].numRounds) {
+            if (newRound == levels[GameManager.currentLevel].numRounds) {
                 GameManager.currentLevel++;
                 GameManager.currentRound = 0;
 
                 // After the last level the level index wraps to 0 and the win scene loads instead
                 // of GameScene.
-                if (GameManager.currentLevel == l.Length) {
+                if (GameManager.currentLevel == levels.Length) {
                     GameManager.currentLevel = 0;
                     SceneManager.LoadScene("YouWin");
                     return;
